@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace IniAccess
 {
-    class IniAccess
+    public class IniAccess
     {
         [DllImport("kernel32", EntryPoint = "GetPrivateProfileString")]
         private static extern int GetPrivateProfileString(string Section, string Key, string Value, StringBuilder Result, int Size, string FileName);
