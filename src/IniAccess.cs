@@ -119,7 +119,7 @@ namespace IniAccess
         {
             if (Value.Length > 0)
             {
-                return IniAccess.WritePrivateProfileString(Section, Key, Value.ToString(), FileName);
+                return IniAccess.WritePrivateProfileString(Section, Key, Value, FileName);
             }
             else
             {
