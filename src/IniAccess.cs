@@ -92,14 +92,14 @@ namespace IniAccess
 
             while (true)
             {
-                StringBuilder abResult = new StringBuilder(nBufferSize);
+                StringBuilder sbResult = new StringBuilder(nBufferSize);
 
                 int nReturnCode =
                 IniAccess.GetPrivateProfileString(
                     section,
                     entry,
                     "",
-                    abResult,
+                    sbResult,
                     nBufferSize,
                     _csFilePath
                     );
@@ -110,7 +110,7 @@ namespace IniAccess
                 }
                 else
                 {
-                    return abResult.ToString();
+                    return sbResult.ToString();
                 }
             }
         }
