@@ -7,13 +7,13 @@ namespace IniAccess
     public class IniAccess
     {
         [DllImport("kernel32", EntryPoint = "GetPrivateProfileString")]
-        private static extern int GetPrivateProfileString(string Section, string Key, string Value, StringBuilder Result, int Size, string FileName);
+        private static extern int GetPrivateProfileString(string Section, string Key, string Default, StringBuilder Result, int Size, string FileName);
 
         [DllImport("kernel32", EntryPoint = "GetPrivateProfileString")]
-        private static extern int GetPrivateProfileString(string Section, int Key, string Value, [MarshalAs(UnmanagedType.LPArray)] byte[] Result, int Size, string FileName);
+        private static extern int GetPrivateProfileString(string Section, int Key, string Default, [MarshalAs(UnmanagedType.LPArray)] byte[] Result, int Size, string FileName);
 
         [DllImport("kernel32", EntryPoint = "GetPrivateProfileString")]
-        private static extern int GetPrivateProfileString(int Section, string Key, string Value, [MarshalAs(UnmanagedType.LPArray)] byte[] Result, int Size, string FileName);
+        private static extern int GetPrivateProfileString(int Section, string Key, string Default, [MarshalAs(UnmanagedType.LPArray)] byte[] Result, int Size, string FileName);
 
         [DllImport("kernel32", EntryPoint = "WritePrivateProfileString")]
         private static extern int WritePrivateProfileString(string Section, string Key, string Value, string FileName);
